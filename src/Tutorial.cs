@@ -31,7 +31,7 @@ public class Tutorial : MonoBehaviour
             m_WasMenuOpen = true;
         }
 
-        if(GameManager.Instance.GameState == GameManager.State.START && m_WasMenuOpen && Player.Instance.m_IsTutorialMode)
+        if(GameManager.Instance.GameState == GameManager.State.PLAYING && m_WasMenuOpen && Player.Instance.m_IsTutorialMode)
         {
             if(!m_IsScenarioStarted)
             {

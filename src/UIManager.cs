@@ -50,7 +50,7 @@ public class UIManager : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.I))
         {
-            OnGameRevive();
+            StartCoroutine(OnGameRevive());
         }
         bool btnCondition = AdManager.Instance.rewardBasedVideo.IsLoaded() && !m_IsRewardedUsed && (m_RewardedCounter > 0 || !m_CountDownClock.activeSelf);
         m_ReviveButton.SetActive(btnCondition);

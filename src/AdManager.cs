@@ -1,0 +1,66 @@
+using UnityEngine;
+using GoogleMobileAds.Api;
+
+public class AdManager : MonoBehaviour
+{
+    public static AdManager Instance;
+
+    [Header("Ad Unit Ids")]
+    [SerializeField] string m_BannerId;
+    [SerializeField] string m_InterstitialId;
+    [SerializeField] string m_RewardedVideoId;
+
+    [HideInInspector] public BannerView bannerView;
+    [HideInInspector] public RewardBasedVideoAd rewardBasedVideo;
+
+    [HideInInspector]
+    public bool m_InterstitialVisible;
+
+    InterstitialAd m_Interstitial;
+
+    void Awake()
+    {
+        Instance = this;
+        rewardBasedVideo = RewardBasedVideoAd.Instance;
+    }
+
+    /// <summary>
+    /// Replaces the banner with a new one at the bottom of the screen.
+    /// </summary>
+    public void RequestBanner()
+    {
+        if (bannerView != null)
+            bannerView.Destroy();
+
+        bannerView = new BannerView(m_BannerId, AdSize.Banner, AdPosition.Bottom);
+        bannerView.LoadAd(new AdRequest.Builder().Build());
+    }
+
+    public void RequestInterstitial()
+    {
+        if (m_Interstitial != null)
+            m_Interstitial.Destroy();
+
+        m_Interstitial = new InterstitialAd(m_InterstitialId);
+        m_Interstitial.OnAdOpening += (sender, e) => m_InterstitialVisible = true;
+        m_Interstitial.OnAdClosed += (sender, e) => m_InterstitialVisible = false;
+        m_Interstitial.LoadAd(new AdRequest.Builder().Build());
+    }
+
+    public void ShowInterstitial()
+    {
+        if (m_Interstitial != null && m_Interstitial.IsLoaded())
+            m_Interstitial.Show();
+    }
+
+    public void RequestRewardBasedVideo()
+    {
+        rewardBasedVideo.LoadAd(new AdRequest.Builder().Build(), m_RewardedVideoId);
+    }
+
+    public void ShowRewardBasedVideo()
+    {
+        if (rewardBasedVideo.IsLoaded())
+            rewardBasedVideo.Show();
+    }
+}
