@@ -176,9 +176,13 @@ public static class Scene
         Set(Get<AutoDestroy>(popup), "m_DestroyTime", 1.5f);
 
         // Camera, player and level
-        var cam = Make("Main Camera", Root, typeof(Camera), typeof(CameraFollow), typeof(SimpleBlit), typeof(FilterTest), typeof(Kino.Bloom));
+        // CameraFollow moves a rig at the player's height (on revive, to the player himself);
+        // the camera looks straight down from above it.
+        var rig = Make("CameraRig", Root, typeof(CameraFollow));
+        rig.transform.position = new Vector3(0, 0.5f, 0);
+        var cam = Make("Main Camera", rig, typeof(Camera), typeof(SimpleBlit), typeof(FilterTest), typeof(Kino.Bloom));
         cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0, 10, 2);
+        cam.transform.localPosition = new Vector3(0, 9.5f, 2);
         cam.transform.rotation = Quaternion.Euler(90, 0, 0);
         Get<SimpleBlit>(cam).enabled = false;
         Get<FilterTest>(cam).enabled = false;
@@ -263,7 +267,7 @@ public static class Scene
         Label("FinalScore", over, "", typeof(ScoreTextUpdater));
         Label("FinalBest", over, "", typeof(HighscoreTextUpdater));
         var revive = Btn("Revive", over, () => UIManager.Instance.ShowRewarded());
-        var clock = Ui("CountDown", over);
+        var clock = Ui("CountDown", revive);
         var countText = Label("CountDownText", clock, "");
         var countFill = Get<Image>(Ui("CountDownFill", clock, typeof(Image)));
         var restart = Btn("Restart", over, () => { GameManager.Instance.RestartGame(); UIManager.Instance.OnGameRestart(); }, typeof(CustomEvent));
