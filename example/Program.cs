@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
@@ -44,7 +45,7 @@ public static class Program
             case "aim": Aim(); break;
             case "key": Host.Frame(FrameTime, Enum.Parse<KeyCode>(words[1], true)); break;
             case "click":
-                if (!Scene.Click(words[1])) Console.WriteLine("no active button " + words[1]);
+                if (!Scene.Click(words[1])) Console.WriteLine(EventSystem.current.enabled ? "no active button " + words[1] : "clicks are blocked");
                 Frames(30);
                 break;
             case "buttons": Console.WriteLine(string.Join(" ", Scene.Buttons().Select(b => b.name))); return false;

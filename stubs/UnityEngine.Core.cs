@@ -325,7 +325,8 @@ namespace UnityEngine
             Screen.SetResolution(1080, 1920, true);
             Physics.s_Touching.Clear();
             Camera.s_Cameras.Clear();
-            Social.s_Best.Clear();
+            Social.Reset();
+            Facebook.Unity.FB.IsInitialized = false;
             GoogleMobileAds.Api.RewardBasedVideoAd.Instance = new GoogleMobileAds.Api.RewardBasedVideoAd();
             PlayerPrefs.Load(prefsPath);
         }

@@ -28,8 +28,14 @@ namespace UnityEngine
             }
         }
 
-        internal static readonly Dictionary<string, long> s_Best = new Dictionary<string, long>();
-        static readonly LocalUser s_User = new LocalUser();
+        static readonly Dictionary<string, long> s_Best = new Dictionary<string, long>();
+        static LocalUser s_User = new LocalUser();
+
+        internal static void Reset()
+        {
+            s_Best.Clear();
+            s_User = new LocalUser();
+        }
 
         public static ILocalUser localUser => s_User;
 

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -17,11 +20,46 @@ static class Play
     public static Player P => Player.Instance;
 
     /// <summary>A first start with these saved lines (key=value), up to the menu.</summary>
-    public static void Load(params string[] prefs)
+    public static void Load(params string[] prefs) => LoadFrom(NoServer, prefs);
+
+    public static void LoadFrom(string promoUrl, params string[] prefs)
     {
         Prefs = Path.GetTempFileName();
         File.WriteAllLines(Prefs, prefs);
-        Restart();
+        Restart(promoUrl);
+    }
+
+    /// <summary>Serves these files on 127.0.0.1 (the cross-promotion server), each answer half a
+    /// second late, and returns its URL.</summary>
+    public static string Serve(params (string name, byte[] body)[] files)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        var server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        new Thread(() =>
+        {
+            while (true)
+            {
+                var context = server.GetContext();
+                Thread.Sleep(500);
+                var file = files.FirstOrDefault(f => "/" + f.name == context.Request.Url.AbsolutePath);
+                context.Response.StatusCode = file.body == null ? 404 : 200;
+                if (file.body != null) context.Response.OutputStream.Write(file.body);
+                context.Response.Close();
+            }
+        }) { IsBackground = true }.Start();
+        return url;
+    }
+
+    /// <summary>Runs frames until done, giving the servers real time to answer.</summary>
+    public static void Wait(Func<bool> done)
+    {
+        for (int i = 0; i < 500 && !done(); i++) { Frames(1); Thread.Sleep(10); }
+        Assert.True(done());
     }
 
     /// <summary>The program starts again on the same saved data.</summary>
