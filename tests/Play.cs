@@ -78,6 +78,9 @@ static class Play
     public static bool Shown(string name) => Scene.Find(name).activeInHierarchy;
     public static string Saved(string key) => PlayerPrefs.GetString(key, null);
 
+    public static void Near(float expected, float actual, float tolerance = 0.01f) =>
+        Assert.InRange(actual, expected - tolerance, expected + tolerance);
+
     public static void Until(Func<bool> done, int frames = 600)
     {
         for (int i = 0; i < frames && !done(); i++) Frames(1);

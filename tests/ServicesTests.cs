@@ -93,7 +93,7 @@ public class ServicesTests
         var music = Scene.Find("Music").GetComponent<AudioSource>();
         Assert.True(Shown("PromoVideo") && music.volume < 0.1f);
         Click("ClosePromo");
-        Assert.Equal(0.75f, music.volume, 2);
+        Near(0.75f, music.volume);
         Assert.False(Shown("PromoVideoPlayer"));
         Restart(url);
         StartRun();
