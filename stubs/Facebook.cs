@@ -6,7 +6,7 @@ namespace Facebook.Unity
 {
     public delegate void InitDelegate();
     public delegate void HideUnityDelegate(bool isUnityShown);
-    public enum ShareDialogMode { AUTOMATIC, NATIVE, WEB, FEED }
+    public enum ShareDialogMode { AUTOMATIC }
 
     public static class FB
     {

@@ -18,7 +18,7 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize Banner = new AdSize();
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
     public class Reward : EventArgs { }
 
@@ -38,14 +38,13 @@ namespace GoogleMobileAds.Api
         public void Destroy() => Console.WriteLine("ad: banner removed");
     }
 
-    public class InterstitialAd
+    /// <summary>A full-screen ad: loads at once, and a show opens, shows and closes it.</summary>
+    public abstract class FullScreenAd
     {
         public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed;
         bool m_Loaded;
 
-        public InterstitialAd(string adUnitId) { }
-
-        public void LoadAd(AdRequest request)
+        protected void Load()
         {
             m_Loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -53,39 +52,29 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded() => m_Loaded;
 
-        public void Show()
+        protected void Show(string seen, Action whileOpen)
         {
             m_Loaded = false;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
-            Console.WriteLine("ad: interstitial shown");
+            Console.WriteLine(seen);
+            whileOpen();
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+    }
 
+    public class InterstitialAd : FullScreenAd
+    {
+        public InterstitialAd(string adUnitId) { }
+        public void LoadAd(AdRequest request) => Load();
+        public void Show() => Show("ad: interstitial shown", () => { });
         public void Destroy() { }
     }
 
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : FullScreenAd
     {
         public static RewardBasedVideoAd Instance { get; internal set; } = new RewardBasedVideoAd();
-        public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed;
         public event EventHandler<Reward> OnAdRewarded;
-        bool m_Loaded;
-
-        public void LoadAd(AdRequest request, string adUnitId)
-        {
-            m_Loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
-        }
-
-        public bool IsLoaded() => m_Loaded;
-
-        public void Show()
-        {
-            m_Loaded = false;
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
-            Console.WriteLine("ad: rewarded video played to the end");
-            OnAdRewarded?.Invoke(this, new Reward());
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
-        }
+        public void LoadAd(AdRequest request, string adUnitId) => Load();
+        public void Show() => Show("ad: rewarded video played to the end", () => OnAdRewarded?.Invoke(this, new Reward()));
     }
 }

@@ -5,7 +5,7 @@ public class OSNotificationOpenedResult { }
 
 public class OneSignal
 {
-    public enum OSInFocusDisplayOption { None, InAppAlert, Notification }
+    public enum OSInFocusDisplayOption { Notification }
     public delegate void NotificationOpened(OSNotificationOpenedResult result);
 
     public class Builder

@@ -225,14 +225,13 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale = 1f;
     }
 
-    public enum KeyCode { None, Space, I, M, R, S, Mouse0 }
+    public enum KeyCode { Space, I, M, R, S, Mouse0 }
 
     public static class Input
     {
@@ -319,7 +318,7 @@ namespace UnityEngine
         {
             foreach (var go in s_Objects) go.m_Dead = true;
             s_Objects.Clear(); s_Routines.Clear(); s_Pending.Clear(); s_Assets.Clear(); s_Dirty.Clear();
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.time = Time.unscaledTime = Time.deltaTime = 0;
             Time.frameCount = 0;
             Time.timeScale = 1;
             Screen.SetResolution(1080, 1920, true);
@@ -342,7 +341,6 @@ namespace UnityEngine
         public static void Frame(float dt, params KeyCode[] keys)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -414,12 +412,6 @@ namespace UnityEngine
                 if (go.activeInHierarchy) Activate(go, false);
                 go.transform.m_Parent?.m_Children.Remove(go.transform);
                 Kill(go);
-            }
-            else if (obj is Component c)
-            {
-                if (c is Behaviour b && b.isActiveAndEnabled) Send(b, "OnDisable");
-                c.gameObject.m_Components.Remove(c);
-                c.m_Dead = true;
             }
             else obj.m_Dead = true;
         }

@@ -72,9 +72,8 @@ namespace UnityEngine
         public WWW(string url) { m_Request = s_Http.GetByteArrayAsync(url); }
 
         public override bool keepWaiting => !m_Request.IsCompleted;
-        public byte[] bytes => m_Request.IsCompletedSuccessfully ? m_Request.Result : new byte[0];
+        byte[] bytes => m_Request.IsCompletedSuccessfully ? m_Request.Result : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
-        public string error => m_Request.IsFaulted ? m_Request.Exception.InnerException.Message : null;
 
         /// <summary>A texture with the PNG's width and height (read from its header).</summary>
         public Texture2D texture

@@ -88,7 +88,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleCenter }
 }
 
 namespace UnityEngine.EventSystems

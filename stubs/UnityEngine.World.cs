@@ -98,7 +98,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Vector3 point;
-        public float distance;
     }
 
     public static class Physics
@@ -129,7 +128,7 @@ namespace UnityEngine
                 }
                 if (miss || enter > exit || enter < 0 || enter > best) continue;
                 best = enter;
-                hitInfo = new RaycastHit { collider = c, point = origin + d * enter, distance = enter };
+                hitInfo = new RaycastHit { collider = c, point = origin + d * enter };
             }
             return hitInfo.collider != null;
         }
