@@ -24,6 +24,7 @@ static class Play
 
     public static void LoadFrom(string promoUrl, params string[] prefs)
     {
+        if (Prefs != null) File.Delete(Prefs);
         Prefs = Path.GetTempFileName();
         File.WriteAllLines(Prefs, prefs);
         Restart(promoUrl);

@@ -42,18 +42,17 @@ public class ServicesTests
     }
 
     [Fact]
-    public void StartUpInitialisesFacebookSignInAndPush()
-    {
-        var printed = Output(() => Load("TutorialDone=1"));
-        foreach (var line in new[] { "facebook: initialised", "facebook: app activated", "sign-in: signed in",
-            "push: initialised with app id YOUR_ONESIGNAL_APP_ID", "push: in-focus display Notification" })
-            Assert.Contains(line, printed);
-    }
+    public void FacebookIsInitialisedAndTheAppActivatedAtStartUp() =>
+        Assert.Contains("facebook: initialised\nfacebook: app activated", Output(() => Load()).Replace("\r", ""));
 
     [Fact]
-    public void TheLeaderboardShowsTheReportedBest()
+    public void PushIsInitialisedAtStartUpWithItsAppIdAndDisplayOption() =>
+        Assert.Contains("push: initialised with app id YOUR_ONESIGNAL_APP_ID\npush: in-focus display Notification", Output(() => Load()).Replace("\r", ""));
+
+    [Fact]
+    public void ThePlayerSignsInAtStartUpAndTheLeaderboardShowsTheReportedBest()
     {
-        Load("TutorialDone=1");
+        Assert.Contains("sign-in: signed in", Output(() => Load("TutorialDone=1")));
         StartRun();
         Land();
         Miss();
