@@ -346,7 +346,7 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Input.s_Down = new HashSet<KeyCode>(keys);
             s_Phase++;
-            var behaviours = s_Objects.Where(go => go.activeInHierarchy).SelectMany(go => go.m_Components.OfType<Behaviour>()).ToList();
+            var behaviours = ActiveBehaviours();
             foreach (var b in behaviours)
                 if (!b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Send(b, "Start"); }
             foreach (var b in behaviours)
@@ -368,9 +368,11 @@ namespace UnityEngine
         public static void Pause()
         {
             foreach (bool paused in new[] { true, false })
-                foreach (var b in s_Objects.Where(go => go.activeInHierarchy).SelectMany(go => go.m_Components.OfType<Behaviour>()).ToList())
-                    Send(b, "OnApplicationPause", paused);
+                foreach (var b in ActiveBehaviours()) Send(b, "OnApplicationPause", paused);
         }
+
+        static List<Behaviour> ActiveBehaviours() =>
+            s_Objects.Where(go => go.activeInHierarchy).SelectMany(go => go.m_Components.OfType<Behaviour>()).ToList();
 
         public static IEnumerable<GameObject> Objects => s_Objects.Where(go => !go.m_Dead);
 

@@ -196,14 +196,14 @@ namespace UnityEngine
         public Material material;
         public Vector3 size = Vector3.one;
 
-        Vector3[] Corners => Enumerable.Range(0, 8).Select(i => transform.TransformPoint(new Vector3(
-            (i & 1) == 0 ? -size.x / 2 : size.x / 2, (i & 2) == 0 ? -size.y / 2 : size.y / 2, (i & 4) == 0 ? -size.z / 2 : size.z / 2))).ToArray();
+        static IEnumerable<Vector3> Corners(Vector3 min, Vector3 max) => Enumerable.Range(0, 8).Select(i =>
+            new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z));
 
         public Bounds bounds
         {
             get
             {
-                var c = Corners;
+                var c = Corners(size / -2, size / 2).Select(transform.TransformPoint).ToList();
                 Vector3 min = c.Aggregate(Vector3.Min), max = c.Aggregate(Vector3.Max);
                 return new Bounds((min + max) / 2, max - min);
             }
@@ -217,8 +217,7 @@ namespace UnityEngine
                 var cam = Camera.main;
                 if (!enabled || !gameObject.activeInHierarchy || cam == null) return false;
                 var b = bounds;
-                var v = Enumerable.Range(0, 8).Select(i => cam.WorldToViewportPoint(new Vector3(
-                    (i & 1) == 0 ? b.min.x : b.max.x, (i & 2) == 0 ? b.min.y : b.max.y, (i & 4) == 0 ? b.min.z : b.max.z))).Where(p => p.z > 0).ToList();
+                var v = Corners(b.min, b.max).Select(cam.WorldToViewportPoint).Where(p => p.z > 0).ToList();
                 return v.Count > 0 && v.Min(p => p.x) <= 1 && v.Max(p => p.x) >= 0 && v.Min(p => p.y) <= 1 && v.Max(p => p.y) >= 0;
             }
         }
