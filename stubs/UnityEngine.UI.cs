@@ -37,11 +37,9 @@ namespace UnityEngine.UI
             for (int q = 0; q < QuadCount; q++)
                 foreach (var (x, y) in new[] { (0, 1), (1, 1), (1, 0), (0, 0) })
                     vh.m_Vertices.Add(new UIVertex { position = new Vector3(q + x, y, 0), color = color });
-            foreach (var effect in GetComponents<BaseMeshEffect>()) effect.ModifyMesh(vh);
+            foreach (var effect in gameObject.m_Components.OfType<BaseMeshEffect>()) effect.ModifyMesh(vh);
             vertices = vh.m_Vertices;
         }
-
-        IEnumerable<T> GetComponents<T>() => gameObject.m_Components.OfType<T>();
     }
 
     public abstract class BaseMeshEffect : MonoBehaviour

@@ -82,7 +82,6 @@ namespace UnityEngine
         public bool enabled = true, isTrigger;
         public Vector3 center, size = Vector3.one;
 
-        internal bool Live => enabled && gameObject.activeInHierarchy;
         internal Bounds WorldBox
         {
             get
@@ -104,7 +103,7 @@ namespace UnityEngine
     {
         internal static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
-        static IEnumerable<Collider> Colliders() => Host.Objects.Where(go => go.activeInHierarchy)
+        static List<Collider> Colliders() => Host.Objects.Where(go => go.activeInHierarchy)
             .SelectMany(go => go.m_Components.OfType<Collider>()).Where(c => c.enabled).ToList();
 
         /// <summary>The nearest live collider along the ray, skipping one that holds the origin.</summary>
@@ -141,7 +140,7 @@ namespace UnityEngine
         /// <summary>OnTriggerEnter to both objects when a trigger starts to overlap another collider.</summary>
         internal static void SendTriggers()
         {
-            var all = Colliders().ToList();
+            var all = Colliders();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
