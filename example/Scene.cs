@@ -214,18 +214,21 @@ public static class Scene
         var restore = Btn("Restore", menu, () => IAPManager.Instance.RestorePurchases());
         Btn("Leaderboard", menu, () => GameServices.Instance.ShowLeaderboards());
 
-        void Social(string name, string url, string appUrl, bool facebook)
+        void Social(string name, string url, string appUrl, bool facebook, bool twitter = false,
+            SocialIncentive.FacebookType facebookType = SocialIncentive.FacebookType.SHARE)
         {
             var go = Btn(name, menu, null, typeof(SocialIncentive));
             var social = Get<SocialIncentive>(go);
             Get<Button>(go).onClick.AddListener(social.OnClick);
             Set(social, "m_Url", url, "m_AppUrl", appUrl, "m_OpenInNativeApp", appUrl != "", "m_IsFacebook", facebook,
-                "m_FacebookBehaviourType", SocialIncentive.FacebookType.SHARE, "m_Button", Get<Button>(go),
+                "m_IsTwitterShare", twitter, "m_FacebookBehaviourType", facebookType, "m_Button", Get<Button>(go),
                 "m_ButtonText", Label(name + "Label", go, "+50"), "m_CrystalImageGo", Ui(name + "Crystal", go, typeof(Image)));
         }
         Social("SocialWeb", "https://photos.example/arrowspin", "", false);
         Social("SocialApp", "https://video.example/arrowspin", "video://channel/arrowspin", false);
         Social("SocialFacebook", "https://facebook.example/arrowspin", "fb", true);
+        Social("SocialTwitter", "https://twitter.example/arrowspin", "twitter", false, true);
+        Social("SocialFacebookPage", "https://facebook.example/arrowspin/page", "fb", true, false, SocialIncentive.FacebookType.OPEN_PAGE);
 
         void Link(string name, string text, Func<OpenURL, UnityAction> call)
         {

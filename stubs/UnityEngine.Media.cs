@@ -72,7 +72,7 @@ namespace UnityEngine
         public WWW(string url) { m_Request = s_Http.GetByteArrayAsync(url); }
 
         public override bool keepWaiting => !m_Request.IsCompleted;
-        byte[] bytes => m_Request.IsCompletedSuccessfully ? m_Request.Result : new byte[0];
+        public byte[] bytes => m_Request.IsCompletedSuccessfully ? m_Request.Result : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
 
         /// <summary>A texture with the PNG's width and height (read from its header).</summary>
@@ -102,14 +102,25 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.Video
 {
-    /// <summary>Plays nothing: Play raises prepareCompleted.</summary>
+    /// <summary>Play fetches url over HTTP; prepareCompleted is raised once the video has arrived,
+    /// and nothing on an error.</summary>
     public class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
         public event EventHandler prepareCompleted;
         public RenderTexture targetTexture;
         public string url;
-        public void Play() => prepareCompleted?.Invoke(this);
+        WWW m_Download;
+
+        public void Play() => m_Download = new WWW(url);
+
+        void Update()
+        {
+            if (m_Download == null || m_Download.keepWaiting) return;
+            bool arrived = m_Download.bytes.Length > 0;
+            m_Download = null;
+            if (arrived) prepareCompleted?.Invoke(this);
+        }
     }
 }
 

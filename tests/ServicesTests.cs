@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using System.Threading;
 using JALNOVAN;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,6 +10,8 @@ using static Play;
 public class ServicesTests
 {
     static readonly byte[] Png = File.ReadAllBytes("../../../../stubs/promo/promo.png");
+    /// <summary>An .mp4's first box (ftyp, brand isom).</summary>
+    static readonly byte[] Mp4 = Encoding.ASCII.GetBytes("\0\0\0\u0018ftypisom\0\0\u0002\0isomiso2");
 
     static byte[] List(string list, string source, string content) => Encoding.UTF8.GetBytes($@"{{""{list}"": [
         {{ ""name"": ""Us"", ""bundleId"": ""{Scene.BundleId.ToUpper()}"", ""googlePlayUrl"": ""https://store.example/us"", ""{source}"": ""us.png"" }},
@@ -24,7 +27,11 @@ public class ServicesTests
         var printed = Output(() => { Click("SocialApp"); Seconds(1.1f); Click("SocialFacebook"); });
         Assert.Contains("open video://channel/arrowspin\nopen https://video.example/arrowspin", printed.Replace("\r", ""));
         Assert.Contains("facebook: share http://store-link.example/play-now", printed);
-        Assert.Equal("150", Saved("PlayerCrystals"));
+        printed = Output(() => { Click("SocialTwitter"); Seconds(1.1f); Click("SocialFacebookPage"); });
+        Assert.Contains("open twitter://post?message=Space Spin is awesome. Play now: http://links.example/play-now\nopen https://twitter.example/arrowspin\n" +
+            "open fb://page/FACEBOOK_PAGE_ID", printed.Replace("\r", ""));
+        Assert.False(Scene.Click("SocialTwitter") || Scene.Click("SocialFacebookPage"));
+        Assert.Equal("250", Saved("PlayerCrystals"));
     }
 
     [Fact]
@@ -86,8 +93,11 @@ public class ServicesTests
     [Fact]
     public void AVideoPromotionMutesTheMusicUntilClosedAndDuringARunItCloses()
     {
-        var url = Serve(("cross-promotion.json", List("entries", "contentSource", "them.mp4")));
-        LoadFrom(url, "TutorialDone=1", "NotFirstStartup=1");
+        LoadFrom(Serve(("cross-promotion.json", List("entries", "contentSource", "them.mp4"))), "TutorialDone=1", "NotFirstStartup=1");
+        for (int i = 0; i < 150; i++) { Frames(1); Thread.Sleep(10); }
+        Assert.False(Shown("CrossPromoPanel"));
+        var url = Serve(("cross-promotion.json", List("entries", "contentSource", "them.mp4")), ("them.mp4", Mp4));
+        Restart(url);
         Wait(() => Shown("CrossPromoPanel"));
         var music = Scene.Find("Music").GetComponent<AudioSource>();
         Assert.True(Shown("PromoVideo") && music.volume < 0.1f);
