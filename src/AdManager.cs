@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using GoogleMobileAds.Api;
 
@@ -24,9 +25,6 @@ public class AdManager : MonoBehaviour
         rewardBasedVideo = RewardBasedVideoAd.Instance;
     }
 
-    /// <summary>
-    /// Replaces the banner with a new one at the bottom of the screen.
-    /// </summary>
     public void RequestBanner()
     {
         if (bannerView != null)
@@ -42,8 +40,8 @@ public class AdManager : MonoBehaviour
             m_Interstitial.Destroy();
 
         m_Interstitial = new InterstitialAd(m_InterstitialId);
-        m_Interstitial.OnAdOpening += (sender, e) => m_InterstitialVisible = true;
-        m_Interstitial.OnAdClosed += (sender, e) => m_InterstitialVisible = false;
+        m_Interstitial.OnAdOpening += OnInterstitialOpened;
+        m_Interstitial.OnAdClosed += OnInterstitialClosed;
         m_Interstitial.LoadAd(new AdRequest.Builder().Build());
     }
 
@@ -62,5 +60,15 @@ public class AdManager : MonoBehaviour
     {
         if (rewardBasedVideo.IsLoaded())
             rewardBasedVideo.Show();
+    }
+
+    void OnInterstitialOpened(object sender, EventArgs e)
+    {
+        m_InterstitialVisible = true;
+    }
+
+    void OnInterstitialClosed(object sender, EventArgs e)
+    {
+        m_InterstitialVisible = false;
     }
 }

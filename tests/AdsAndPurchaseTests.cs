@@ -35,11 +35,13 @@ public class AdsAndPurchaseTests
         Load("TutorialDone=1");
         StartRun();
         Miss();
-        AdManager.Instance.m_InterstitialVisible = true;
-        Seconds(2);
+        Click("Restart");
+        Miss();
+        Click("Restart");
+        Assert.Contains("ad: interstitial shown", Output(Miss));
+        Seconds(2.9f);
         Assert.Equal("5", Text("CountDownText"));
-        AdManager.Instance.m_InterstitialVisible = false;
-        Seconds(2);
+        Seconds(2.1f);
         Assert.Equal("3", Text("CountDownText"));
         Assert.InRange(Scene.Find("CountDownFill").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.55f, 0.65f);
         Seconds(3.1f);

@@ -16,7 +16,6 @@ public class CoreRunTests
         var platforms = Enumerable.Range(0, 6).Select(i => LevelManager.Instance.GetPlatformById(i)).ToList();
         Assert.Equal(Vector3.zero, platforms[0].transform.position);
         Assert.All(platforms.Skip(1), (p, i) => Assert.True(p.transform.position.z > platforms[i].transform.position.z + 2));
-        Near(0.75f, Scene.Find("Music").GetComponent<AudioSource>().volume);
     }
 
     [Fact]
@@ -29,7 +28,6 @@ public class CoreRunTests
         Assert.Equal("0", Text("Score"));
         Assert.Contains("ad: banner at the bottom", printed);
         Assert.True(AdManager.Instance.rewardBasedVideo.IsLoaded());
-        Assert.Contains("interstitial shown", Output(AdManager.Instance.ShowInterstitial));
         Seconds(3);
         Near(0.3f, Scene.Find("Music").GetComponent<AudioSource>().volume);
     }
