@@ -8,7 +8,6 @@ namespace UnityEngine.UI
 {
     public struct UIVertex
     {
-        public Vector3 position;
         public Color32 color;
     }
 
@@ -34,9 +33,8 @@ namespace UnityEngine.UI
         internal void Rebuild()
         {
             var vh = new VertexHelper();
-            for (int q = 0; q < QuadCount; q++)
-                foreach (var (x, y) in new[] { (0, 1), (1, 1), (1, 0), (0, 0) })
-                    vh.m_Vertices.Add(new UIVertex { position = new Vector3(q + x, y, 0), color = color });
+            for (int i = 0; i < 4 * QuadCount; i++)
+                vh.m_Vertices.Add(new UIVertex { color = color });
             foreach (var effect in gameObject.m_Components.OfType<BaseMeshEffect>()) effect.ModifyMesh(vh);
             vertices = vh.m_Vertices;
         }

@@ -191,7 +191,6 @@ namespace UnityEngine
     /// <summary>A renderer of a box mesh of the given local size.</summary>
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
         public Vector3 size = Vector3.one;
 
@@ -208,13 +207,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Active, enabled, and its bounds at least partly inside the main camera's view.</summary>
+        /// <summary>Active, and its bounds at least partly inside the main camera's view.</summary>
         public bool isVisible
         {
             get
             {
                 var cam = Camera.main;
-                if (!enabled || !gameObject.activeInHierarchy || cam == null) return false;
+                if (!gameObject.activeInHierarchy || cam == null) return false;
                 var b = bounds;
                 var v = Corners(b.min, b.max).Select(cam.WorldToViewportPoint).Where(p => p.z > 0).ToList();
                 return v.Count > 0 && v.Min(p => p.x) <= 1 && v.Max(p => p.x) >= 0 && v.Min(p => p.y) <= 1 && v.Max(p => p.y) >= 0;

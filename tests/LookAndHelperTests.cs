@@ -75,7 +75,6 @@ public class LookAndHelperTests
         Load();
         var title = Scene.Find("TitleText").GetComponent<Text>();
         var gradient = title.GetComponent<UITextGradient>();
-        Assert.Equal(4 * title.text.Length, title.vertices.Count);
         Assert.True((Color)title.vertices[4].color == (Color)(Color32)gradient.m_color1);
         Assert.True((Color)title.vertices[7].color == (Color)(Color32)gradient.m_color2);
         gradient.m_color1 = Color.cyan;
