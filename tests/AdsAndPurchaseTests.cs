@@ -34,10 +34,7 @@ public class AdsAndPurchaseTests
     {
         Load("TutorialDone=1");
         StartRun();
-        Miss();
-        Click("Restart");
-        Miss();
-        Click("Restart");
+        for (int i = 0; i < 2; i++) { Miss(); Click("Restart"); }
         Assert.Contains("ad: interstitial shown", Output(Miss));
         Seconds(2.9f);
         Assert.Equal("5", Text("CountDownText"));

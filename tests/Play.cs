@@ -59,8 +59,15 @@ static class Play
     /// <summary>Runs frames until done, giving the servers real time to answer.</summary>
     public static void Wait(Func<bool> done)
     {
-        for (int i = 0; i < 500 && !done(); i++) { Frames(1); Thread.Sleep(10); }
+        for (int i = 0; i < 500 && !done(); i++) Tick();
         Assert.True(done());
+    }
+
+    /// <summary>One frame, then 10 ms of real time for the servers.</summary>
+    public static void Tick()
+    {
+        Frames(1);
+        Thread.Sleep(10);
     }
 
     /// <summary>The program starts again on the same saved data.</summary>

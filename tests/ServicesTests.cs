@@ -1,6 +1,5 @@
 using System.IO;
 using System.Text;
-using System.Threading;
 using JALNOVAN;
 using UnityEngine;
 using UnityEngine.UI;
@@ -94,7 +93,7 @@ public class ServicesTests
     public void AVideoPromotionMutesTheMusicUntilClosedAndDuringARunItCloses()
     {
         LoadFrom(Serve(("cross-promotion.json", List("entries", "contentSource", "them.mp4"))), "TutorialDone=1", "NotFirstStartup=1");
-        for (int i = 0; i < 150; i++) { Frames(1); Thread.Sleep(10); }
+        for (int i = 0; i < 150; i++) Tick();
         Assert.False(Shown("CrossPromoPanel"));
         var url = Serve(("cross-promotion.json", List("entries", "contentSource", "them.mp4")), ("them.mp4", Mp4));
         Restart(url);
