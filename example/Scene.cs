@@ -227,8 +227,8 @@ public static class Scene
         Social("SocialWeb", "https://photos.example/arrowspin", "", false);
         Social("SocialApp", "https://video.example/arrowspin", "video://channel/arrowspin", false);
         Social("SocialFacebook", "https://facebook.example/arrowspin", "fb", true);
-        Social("SocialTwitter", "https://twitter.example/arrowspin", "twitter", false, true);
-        Social("SocialFacebookPage", "https://facebook.example/arrowspin/page", "fb", true, false, SocialIncentive.FacebookType.OPEN_PAGE);
+        Social("SocialTwitter", "https://twitter.example/arrowspin", "twitter", false, twitter: true);
+        Social("SocialFacebookPage", "https://facebook.example/arrowspin/page", "fb", true, facebookType: SocialIncentive.FacebookType.OPEN_PAGE);
 
         void Link(string name, string text, Func<OpenURL, UnityAction> call)
         {

@@ -169,7 +169,7 @@ namespace UnityEngine
 
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
-            var l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            var l = transform.InverseTransformDirection(p - transform.position);
             return new Vector3(0.5f + l.x / (l.z * TanHalf * Aspect) / 2, 0.5f + l.y / (l.z * TanHalf) / 2, l.z);
         }
 
