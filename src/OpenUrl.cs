@@ -26,6 +26,7 @@ public class OpenUrl : MonoBehaviour
     /// </summary>
     private IEnumerator OpenNativeUrl()
     {
+        leftApp = false;
         Application.OpenURL(m_AppUrl);
         yield return new WaitForSeconds(1.0f);
         if (leftApp)
@@ -40,7 +41,7 @@ public class OpenUrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Any pause counts as the app link having opened.
+    /// Any pause while the app link is tried counts as the app link having opened.
     /// </summary>
     void OnApplicationPause()
     {

@@ -34,7 +34,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void LinkButtonsOpenWhatTheyNameAndAnAppLinkThatOpensHasNoFallback()
+    public void LinkButtonsOpenWhatTheyNameAndAnAppLinkFallsBackToTheWebUnlessTheAppOpensMeanwhile()
     {
         Load("TutorialDone=1");
         var printed = Output(() =>
@@ -45,6 +45,8 @@ public class ServicesTests
         });
         Assert.Equal("open https://photos.example/arrowspin\nopen twitter://user?screen_name=arrowspin\nopen fb://page/1234567890\n" +
             "open https://arrowspin.example\nopen video://channel/arrowspin\n", printed.Replace("\r", ""));
+        printed = Output(() => { Host.Pause(); Click("Channel"); Seconds(1.1f); });
+        Assert.Equal("open video://channel/arrowspin\nopen https://video.example/arrowspin\n", printed.Replace("\r", ""));
     }
 
     [Fact]
