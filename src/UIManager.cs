@@ -129,6 +129,7 @@ public class UIManager : MonoBehaviour
             AdManager.Instance.bannerView.OnAdLoaded += OnBannerOpened;
         }
         m_IsRewardedUsed = false;
+        AdManager.Instance.rewardBasedVideo.OnAdRewarded -= OnRewardedFinished;
         AdManager.Instance.rewardBasedVideo.OnAdRewarded += OnRewardedFinished;
         AdManager.Instance.RequestRewardBasedVideo();
         AdManager.Instance.RequestInterstitial();
@@ -247,7 +248,7 @@ public class UIManager : MonoBehaviour
 
     void OnBannerOpened(object sender, EventArgs e)
     {
-        AdManager.Instance.bannerView.OnAdOpening -= OnBannerOpened;
+        AdManager.Instance.bannerView.OnAdLoaded -= OnBannerOpened;
     }
 
     void CloseGameOverPanel()

@@ -13,13 +13,17 @@ public class AdsAndPurchaseTests
     {
         Load("TutorialDone=1");
         StartRun();
+        Miss();
+        Click("Home");
+        StartRun();
         Land();
         Miss();
         Assert.True(Shown("Revive") && Shown("CountDown"));
         Assert.Equal(new Vector2(0, -59), Position("Restart"));
         var platform = P.m_CurrentPlatform;
-        Assert.Contains("ad: rewarded video played", Output(() => Click("Revive")));
-        Until(() => Game.GameState == GameManager.State.PLAYING);
+        var printed = Output(() => { Click("Revive"); Until(() => Game.GameState == GameManager.State.PLAYING); });
+        Assert.Contains("ad: rewarded video played", printed);
+        Assert.Equal(2, printed.Split("ad: banner at").Length); // one revive, one new banner
         Assert.Equal(platform, P.m_CurrentPlatform);
         Assert.InRange(Vector3.Distance(P.transform.position, platform.m_SpawnSocket.transform.position), 0, 0.05f);
         Assert.InRange(Vector3.Distance(CameraFollow.Instance.transform.position, P.transform.position), 0, 0.05f);
