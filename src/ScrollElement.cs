@@ -27,6 +27,9 @@ public class ScrollElement : MonoBehaviour
 
     private void OnEnable()
     {
+        // Instantiated active, the element is enabled before Setup gives it a model.
+        if (!m_CharacterGo)
+            return;
 
         Init();
 
