@@ -46,6 +46,8 @@ public class CrossPromotion : MonoBehaviour
     private IEnumerator LoadURL(WWW www)
     {
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+            yield break;
         
         JSONstring = www.text;
 

@@ -28,6 +28,8 @@ public class CrossPromotionLoader : MonoBehaviour
     IEnumerator LoadURL(WWW www)
     {
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+            yield break;
         JSONstring = www.text;
         JSONObject json = new JSONObject(JSONstring);
         int entriesCount = json.GetField("entries").Count;

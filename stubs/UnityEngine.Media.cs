@@ -74,6 +74,7 @@ namespace UnityEngine
         public override bool keepWaiting => !m_Request.IsCompleted;
         public byte[] bytes => m_Request.IsCompletedSuccessfully ? m_Request.Result : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
+        public string error => m_Request.IsFaulted ? m_Request.Exception.GetBaseException().Message : m_Request.IsCanceled ? "timed out" : null;
 
         /// <summary>A texture with the PNG's width and height (read from its header).</summary>
         public Texture2D texture
