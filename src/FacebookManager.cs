@@ -11,7 +11,7 @@ public class FacebookManager : MonoBehaviour
 
     public void ShareUrl()
     {
-        string url = string.Empty;
+        string url = GOOGLE_PLAY_URL;
 #if UNITY_ANDROID 
         url = GOOGLE_PLAY_URL;
         #elif UNITY_IOS

@@ -30,7 +30,7 @@ public class SettingsManager : MonoBehaviour
         Application.targetFrameRate = 60;
 
         var h = Screen.height * 0.75f;
-        h = Mathf.Clamp(h, MIN_HEIGHT, MAX_HEIGHT);
+        h = Mathf.Min(Mathf.Clamp(h, MIN_HEIGHT, MAX_HEIGHT), Screen.height);
 
         var w = (h / Screen.height) * Screen.width;
         Screen.SetResolution((int)w, (int)h, true);

@@ -112,6 +112,7 @@ namespace UnityEngine
         public const float Deg2Rad = MathF.PI / 180f;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+        public static float Min(float a, float b) => Math.Min(a, b);
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Sign(float f) => f >= 0 ? 1 : -1;
