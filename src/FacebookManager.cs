@@ -11,11 +11,13 @@ public class FacebookManager : MonoBehaviour
 
     public void ShareUrl()
     {
-        string url = GOOGLE_PLAY_URL;
+        string url = string.Empty;
 #if UNITY_ANDROID 
         url = GOOGLE_PLAY_URL;
         #elif UNITY_IOS
         url = APP_STORE_URL; 
+#else
+        url = GOOGLE_PLAY_URL;
 #endif 
         FB.ShareLink(new System.Uri(url), contentTitle: string.Empty, contentDescription: string.Empty);
     }
