@@ -13,7 +13,6 @@ public class CrossPromotionLoader : MonoBehaviour
     private CrossPromoType type = CrossPromoType.IMAGE;
     private List<CrossPromotionEntry> gameList = new List<CrossPromotionEntry>();
 
-    private static VideoPlayer.EventHandler hg;
     string JSONstring;
 
     public void RequestCrossPromotion(string bundleId, string path, string jsonName)
