@@ -73,11 +73,7 @@ public class CrossPromotion : MonoBehaviour
 
     string GetPlatformUrl(JSONObject obj, int index)
     {
-        string tempUrl = string.Empty;
-
-        tempUrl = obj.GetField("gameList")[index].GetField("googlePlayUrl").str;
-
-        return tempUrl;
+        return obj.GetField("gameList")[index].GetField("googlePlayUrl").str;
     }
 
     private IEnumerator ShowAdvertisement(GamePromotion game)

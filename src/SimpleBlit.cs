@@ -10,7 +10,6 @@ public class SimpleBlit : MonoBehaviour
     //method which is automatically called by unity after the camera is done rendering
     void OnRenderImage(RenderTexture source, RenderTexture destination)
     {
-        int w = source.width, h = source.height;
         //draws the pixels from the source texture to the destination texture
         Graphics.Blit(source, destination);
     }

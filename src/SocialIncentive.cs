@@ -111,8 +111,7 @@ public class SocialIncentive : MonoBehaviour
         {
             if (m_IsTwitterShare)
             {
-                string twitter = string.Empty;
-                twitter = "http://links.example/play-now";
+                string twitter = "http://links.example/play-now";
 
                 twitter = "twitter://post?message=Space Spin is awesome. Play now: " + twitter;
 
