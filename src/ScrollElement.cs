@@ -63,12 +63,12 @@ public class ScrollElement : MonoBehaviour
     }
 
     /// <summary>
-    /// ScreenToWorldPoint takes z as distance from the camera, so z 5 places the model 5 units in
-    /// front of it.
+    /// ScreenToWorldPoint takes z as distance from the camera, so m_zPosition places the model that
+    /// many units in front of it.
     /// </summary>
     private void SetZOrder()
     {
-        m_Socket.transform.position = new Vector3(m_Socket.transform.position.x, m_Socket.transform.position.y, 5);
+        m_Socket.transform.position = new Vector3(m_Socket.transform.position.x, m_Socket.transform.position.y, m_zPosition);
     }
 
     private void Init()
