@@ -139,8 +139,8 @@ public class Player : MonoBehaviour
 
         if (isHit && hitInfo.collider.gameObject.GetComponent<Coin>())
         {
-            var platformPos = hitInfo.collider.transform.position;
-            if (platformPos.z > transform.position.z && Vector3.Distance(transform.position, hitInfo.collider.transform.position) < 4.0f && hitInfo.collider.GetComponent<Coin>().m_IsCenterCoin)
+            var coinPos = hitInfo.collider.transform.position;
+            if (coinPos.z > transform.position.z && Vector3.Distance(transform.position, hitInfo.collider.transform.position) < 4.0f && hitInfo.collider.GetComponent<Coin>().m_IsCenterCoin)
             {
                 return true;
             }

@@ -64,13 +64,13 @@ public class ScoreAnnouncer : MonoBehaviour
     {
         // Viewport coordinates run from 0 to 1, so using them as anchors puts the popup over the
         // world point at any canvas size.
-        var worldPosition = Camera.main.WorldToViewportPoint(announcement.m_Position);
+        var viewportPosition = Camera.main.WorldToViewportPoint(announcement.m_Position);
 
         var go = Instantiate(m_ScoreAnnounceElementPrefab, transform.position, transform.rotation, m_Canvas.gameObject.transform);
         var announcerScript = go.GetComponent<ScoreAnnouncerElement>();
         var rectT = announcerScript.GetComponent<RectTransform>();
-        rectT.anchorMax = worldPosition;
-        rectT.anchorMin = worldPosition;
+        rectT.anchorMax = viewportPosition;
+        rectT.anchorMin = viewportPosition;
 
         announcerScript.Setup(announcement.m_Text);
     }
