@@ -5,7 +5,7 @@ public class GameManager : MonoBehaviour
 {
     public static GameManager Instance;
     
-    [HeaderAttribute("Difficulty Settings")]
+    [Header("Difficulty Settings")]
     public float m_PlayerDefaultTorque;
     public float m_PlayerMaxTorque;
 
